@@ -59,7 +59,7 @@ public static class Host
         return Status();
     }
 
-    static GameObject Named(string name) { return SceneManager.objects.Find(o => o.name == name); }
+    public static GameObject Named(string name) { return SceneManager.objects.Find(o => o.name == name); }
 
     // A button of the loaded scene calls that public method of its behaviour. A button with a
     // number is level button N, which takes no click while Lock N shows.
@@ -72,10 +72,12 @@ public static class Host
                 if (info == null) continue;
                 if (info.GetParameters().Length == 0)
                     info.Invoke(b, null);
-                else if (!int.TryParse(number, out int n) || Named("Lock" + n) == null)
-                    return "unknown button: " + method + " " + number;
-                else if (!Named("Lock" + n).activeSelf)
-                    info.Invoke(b, new object[] { n });
+                else
+                {
+                    GameObject lockObject = int.TryParse(number, out int n) ? Named("Lock" + n) : null;
+                    if (lockObject == null) return "unknown button: " + method + " " + number;
+                    if (!lockObject.activeSelf) info.Invoke(b, new object[] { n });
+                }
                 return null;
             }
         return "unknown button: " + method;

@@ -202,7 +202,8 @@ namespace UnityEngine.SceneManagement
             else pending = index;
         }
 
-        static IEnumerable<MonoBehaviour> Live() { return objects.Where(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList(); }
+        // The behaviours of active objects, from the object at index `from` on.
+        static IEnumerable<MonoBehaviour> Live(int from = 0) { return objects.Skip(from).Where(o => o.activeSelf).SelectMany(o => o.components.OfType<MonoBehaviour>()).ToList(); }
 
         static void Send(MonoBehaviour target, string method, params object[] args)
         {
@@ -239,15 +240,15 @@ namespace UnityEngine.SceneManagement
             Application.loadedLevel = index;
             sceneStart = objects.Count;
             scenes[index]();
-            foreach (MonoBehaviour b in Live().Where(b => objects.IndexOf(b.gameObject) >= sceneStart)) Send(b, "Awake");
+            foreach (MonoBehaviour b in Live(sceneStart)) Send(b, "Awake");
         }
 
         // Two objects touch: when both are active, each one's behaviours hear of the other.
         public static void Touch(GameObject a, GameObject b)
         {
             if (!a.activeSelf || !b.activeSelf) return;
-            foreach (MonoBehaviour m in a.components.OfType<MonoBehaviour>().ToList()) Send(m, "OnCollisionEnter", new Collision { gameObject = b });
-            foreach (MonoBehaviour m in b.components.OfType<MonoBehaviour>().ToList()) Send(m, "OnCollisionEnter", new Collision { gameObject = a });
+            foreach (var (self, other) in new[] { (a, b), (b, a) })
+                foreach (MonoBehaviour m in self.components.OfType<MonoBehaviour>().ToList()) Send(m, "OnCollisionEnter", new Collision { gameObject = other });
         }
     }
 }

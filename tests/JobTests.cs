@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Linq;
 using UnityEngine;
-using UnityEngine.SceneManagement;
 using Xunit;
 
 [assembly: CollectionBehavior(DisableTestParallelization = true)]
@@ -24,8 +23,6 @@ public class JobTests
         foreach (string command in commands) status = Host.Run(command);
         return status;
     }
-
-    static GameObject Named(string name) { return SceneManager.objects.Find(o => o.name == name); }
 
     // Opens the level list with `open` levels saved, then plays level n.
     static string Level(int n, int open = 1)
@@ -174,7 +171,7 @@ public class JobTests
     public void CraneDeliveryWinsCraneOnlyLevel()
     {
         Level(1);
-        GameObject crane = Named("Crane"), cube = Named("Cube");
+        GameObject crane = Host.Named("Crane"), cube = Host.Named("Cube");
         crane.GetComponent<RCCCarControllerV2>().speed = 10;
         Assert.Contains("cameras [MainCamera] | driving []", Play("touch Crane Cube"));
         Assert.False(cube.activeSelf);
@@ -183,13 +180,13 @@ public class JobTests
         Assert.Equal(cube.transform.rotation, crane.transform.rotation);
         Assert.True(crane.GetComponent<Animation>().isPlaying);
         Play("wait 1.4");
-        Assert.True(Named("Container").activeSelf);
+        Assert.True(Host.Named("Container").activeSelf);
         Play("wait 0.1");
-        Assert.False(Named("Container").activeSelf);
-        Assert.True(Named("CraneContainer").activeSelf);
+        Assert.False(Host.Named("Container").activeSelf);
+        Assert.True(Host.Named("CraneContainer").activeSelf);
         Play("wait 3");
-        Rigidbody body = Named("CraneContainer").GetComponent<Rigidbody>();
-        Assert.Same(Named("Flatbed").transform, body.transform.parent);
+        Rigidbody body = Host.Named("CraneContainer").GetComponent<Rigidbody>();
+        Assert.Same(Host.Named("Flatbed").transform, body.transform.parent);
         Assert.True(body.useGravity);
         Assert.False(body.isKinematic);
         Assert.Equal(2, Hit.choose);
@@ -204,7 +201,7 @@ public class JobTests
     {
         Level(6, 6);
         Assert.Contains("shown [] | cameras [TruckCamera] | driving [Truck]", Play("touch Crane Cube", "wait 4.5"));
-        Rigidbody body = Named("Container").GetComponent<Rigidbody>();
+        Rigidbody body = Host.Named("Container").GetComponent<Rigidbody>();
         Assert.True(body.useGravity);
         Assert.False(body.isKinematic);
         Assert.Contains("OpenLevels 6 | timer 01 : 50 | shown []", Play("wait 5"));
@@ -215,7 +212,7 @@ public class JobTests
     {
         Level(6, 6);
         Play("touch Crane Cube", "wait 4.5", "touch Truck CraneContainer");
-        GameObject craneContainer = Named("CraneContainer");
+        GameObject craneContainer = Host.Named("CraneContainer");
         Assert.Null(craneContainer.GetComponent<Rigidbody>());
         Assert.False(craneContainer.GetComponent<MeshCollider>().enabled);
         Assert.Contains("OpenLevels 7 | timer 01 : 55 | shown [WinDialog] | cameras [TruckCamera] | driving []", Play("touch Truck FinalDestination"));
