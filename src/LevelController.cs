@@ -12,11 +12,14 @@ public class LevelController : MonoBehaviour
 
     public AudioClip OnButtonClick;                 //it is audio sound for on button clicking 
 
+    static LevelController kept;                    //the copy kept from the last visit of the level list
 
     private void Start()
     {
         // Kept alive so that CustomController.Next can find it by the name "LevelController" in
-        // the gameplay scene.
+        // the gameplay scene. The copy kept from an earlier visit holds locks that are gone, so it goes.
+        if (kept != null) Destroy(kept.gameObject);
+        kept = this;
         DontDestroyOnLoad(transform.gameObject);    //keep this object when loading other scenes
 
         // GetInt returns 0 for a key that was never saved, so a first run opens level 1.
@@ -38,9 +41,9 @@ public class LevelController : MonoBehaviour
 
     private void Update()
     {
-        if (Input.GetKeyDown(KeyCode.Escape))
+        if (Input.GetKeyDown(KeyCode.Escape) && Application.loadedLevel > 0)
         {
-            // Escape goes to the previous build index.
+            // Escape goes to the previous build index; the menu (index 0) has none.
             Application.LoadLevel(Application.loadedLevel - 1);
         }
     }

@@ -14,8 +14,8 @@ namespace UnityEngine
 
         public static void DontDestroyOnLoad(Object target) { ((GameObject)target).kept = true; }
 
-        // A component is removed from its object at the end of the frame.
-        public static void Destroy(Object obj) { SceneManager.destroyed.Add((Component)obj); }
+        // A component is removed from its object, and an object from the scene, at the end of the frame.
+        public static void Destroy(Object obj) { SceneManager.destroyed.Add(obj); }
     }
 
     public class GameObject : Object
@@ -178,7 +178,7 @@ namespace UnityEngine.SceneManagement
         public static Action[] scenes = new Action[0];
         public static List<GameObject> objects = new List<GameObject>();
         public static List<(MonoBehaviour target, string method, float due)> invokes = new List<(MonoBehaviour, string, float)>();
-        public static List<Component> destroyed = new List<Component>();
+        public static List<Object> destroyed = new List<Object>();
         public static float clock;
         public static int sceneStart;
         static HashSet<MonoBehaviour> started = new HashSet<MonoBehaviour>();
@@ -227,10 +227,17 @@ namespace UnityEngine.SceneManagement
             EndFrame();
         }
 
-        // End of a frame or click: destroyed components go, and a requested scene loads.
+        // End of a frame or click: destroyed components and objects go, and a requested scene loads.
         public static void EndFrame()
         {
-            foreach (Component c in destroyed) c.gameObject.components.Remove(c);
+            foreach (Object o in destroyed)
+            {
+                if (o is Component c) { c.gameObject.components.Remove(c); continue; }
+                int at = objects.IndexOf((GameObject)o);
+                if (at < 0) continue;
+                objects.RemoveAt(at);
+                if (at < sceneStart) sceneStart--;   // a kept object from before the scene
+            }
             destroyed.Clear();
             if (pending < 0) return;
             int index = pending;

@@ -46,6 +46,8 @@ public class JobTests
         Assert.Equal("scene 1 | OpenLevels 1 | locks [" + string.Join(",", Enumerable.Range(2, 19)) + "]", Play("click OnClickLevel"));
         Play("click GamePlay 1", "click MainMenu");
         Assert.NotNull(GameObject.Find("LevelController"));
+        Play("click OnClickLevel");
+        Assert.Single(UnityEngine.SceneManagement.SceneManager.objects, o => o.name == "LevelController");
     }
 
     [Theory]
