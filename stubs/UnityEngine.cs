@@ -236,6 +236,7 @@ namespace UnityEngine.SceneManagement
                 int at = objects.IndexOf((GameObject)o);
                 if (at < 0) continue;
                 objects.RemoveAt(at);
+                invokes.RemoveAll(i => i.target.gameObject == o);
                 if (at < sceneStart) sceneStart--;   // a kept object from before the scene
             }
             destroyed.Clear();
