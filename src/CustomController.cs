@@ -14,7 +14,7 @@ public class CustomController : MonoBehaviour
     /// truck. It is static, so it survives scene loads, and each position branch in Awake sets it
     /// again.
     /// </summary>
-    public static bool Secvehial = false;
+    public static bool SecondVehicle = false;
     public AudioClip OnButtonClick;
     public AudioSource audio;
     public GameObject[] Paths;
@@ -65,11 +65,11 @@ public class CustomController : MonoBehaviour
     {
         // Positions 1 to 5 are crane-only levels and use Paths[0] to Paths[4]. Positions 6 to 10
         // reuse the same layouts and add Paths[5] to Paths[9], so Paths needs at least 10 entries.
-        // If no branch matches, nothing is moved and Secvehial keeps its value from the previous
+        // If no branch matches, nothing is moved and SecondVehicle keeps its value from the previous
         // scene.
         if (LevelManager.Instance.currentLevel.position == PlayerPosition.Position1)
         {
-            Secvehial = false;
+            SecondVehicle = false;
             Crane.transform.position = new Vector3(279.01f, 0.2254029f, 180.94f);
             Crane.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, 0f));
 
@@ -86,7 +86,7 @@ public class CustomController : MonoBehaviour
 
         if (LevelManager.Instance.currentLevel.position == PlayerPosition.Position2)
         {
-            Secvehial = false;
+            SecondVehicle = false;
             Crane.transform.position = new Vector3(572.25f, 0.2254031f, 807.9f);
             Crane.transform.rotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 
@@ -103,7 +103,7 @@ public class CustomController : MonoBehaviour
 
         if (LevelManager.Instance.currentLevel.position == PlayerPosition.Position3)
         {
-            Secvehial = false;
+            SecondVehicle = false;
             Crane.transform.position = new Vector3(388.1001f, 0.2254032f, 483.4f);
             Crane.transform.rotation = Quaternion.Euler(new Vector3(0f, 90f, 0f));
 
@@ -120,7 +120,7 @@ public class CustomController : MonoBehaviour
 
         if (LevelManager.Instance.currentLevel.position == PlayerPosition.Position4)
         {
-            Secvehial = false;
+            SecondVehicle = false;
             Crane.transform.position = new Vector3(513.3f, 0.2254031f, 576.9999f);
             Crane.transform.rotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 
@@ -137,7 +137,7 @@ public class CustomController : MonoBehaviour
 
         if (LevelManager.Instance.currentLevel.position == PlayerPosition.Position5)
         {
-            Secvehial = false;
+            SecondVehicle = false;
             Crane.transform.position = new Vector3(647.0001f, 0.2254032f, 621.8f);
             Crane.transform.rotation = Quaternion.Euler(new Vector3(0f, 90f, 0f));
 
@@ -158,7 +158,7 @@ public class CustomController : MonoBehaviour
         {
             // From here on the truck must also be driven after loading, so Hit switches control to
             // it instead of declaring a win.
-            Secvehial = true;
+            SecondVehicle = true;
 
             Crane.transform.position = new Vector3(279.01f, 0.2254029f, 180.94f);
             Crane.transform.rotation = Quaternion.Euler(new Vector3(0f, 0f, 0f));
@@ -177,7 +177,7 @@ public class CustomController : MonoBehaviour
 
         if (LevelManager.Instance.currentLevel.position == PlayerPosition.Position7)
         {
-            Secvehial = true;
+            SecondVehicle = true;
             Crane.transform.position = new Vector3(572.25f, 0.2254031f, 807.9f);
             Crane.transform.rotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 
@@ -195,7 +195,7 @@ public class CustomController : MonoBehaviour
 
         if (LevelManager.Instance.currentLevel.position == PlayerPosition.Position8)
         {
-            Secvehial = true;
+            SecondVehicle = true;
             Crane.transform.position = new Vector3(388.1001f, 0.2254032f, 483.4f);
             Crane.transform.rotation = Quaternion.Euler(new Vector3(0f, 90f, 0f));
 
@@ -213,7 +213,7 @@ public class CustomController : MonoBehaviour
 
         if (LevelManager.Instance.currentLevel.position == PlayerPosition.Position9)
         {
-            Secvehial = true;
+            SecondVehicle = true;
             Crane.transform.position = new Vector3(513.3f, 0.2254031f, 576.9999f);
             Crane.transform.rotation = Quaternion.Euler(new Vector3(0f, 180f, 0f));
 
@@ -231,7 +231,7 @@ public class CustomController : MonoBehaviour
 
         if (LevelManager.Instance.currentLevel.position == PlayerPosition.Position10)
         {
-            Secvehial = true;
+            SecondVehicle = true;
             Crane.transform.position = new Vector3(647.0001f, 0.2254032f, 621.8f);
             Crane.transform.rotation = Quaternion.Euler(new Vector3(0f, 90f, 0f));
 

@@ -76,12 +76,12 @@ public class Hit : MonoBehaviour
         CraneContainer.GetComponent<Rigidbody>().useGravity = true;
 
         // check was set in OnCollisionEnter before this invoke fires.
-        if (check && !CustomController.Secvehial)//SINGLE VEHICLE LEVEL: YOU WIN THE LEVEL
+        if (check && !CustomController.SecondVehicle)//SINGLE VEHICLE LEVEL: YOU WIN THE LEVEL
         {
             Invoke("IsWiing", 1);
         }
 
-        if (check && CustomController.Secvehial)//SECOND VEHICLE LEVEL: SWITCH CONTROL TO THE TRUCK
+        if (check && CustomController.SecondVehicle)//SECOND VEHICLE LEVEL: SWITCH CONTROL TO THE TRUCK
         {
             mainCamera.SetActive(false);
             TruckCamera.SetActive(true);

@@ -86,12 +86,12 @@ public class JobTests
     public void LevelSetUpPlacesAndShowsPaths()
     {
         Level(7, 7);
-        Assert.True(CustomController.Secvehial);
+        Assert.True(CustomController.SecondVehicle);
         Assert.Equal(new[] { 2, 7 }, Enumerable.Range(1, 10).Where(n => GameObject.Find("Path" + n) != null));
         Assert.Equal(new Vector3(572.25f, 0.2254031f, 807.9f), GameObject.Find("Crane").transform.position);
         Assert.Equal(Quaternion.Euler(new Vector3(0f, 90f, 0f)), GameObject.Find("Truck").transform.rotation);
         Play("click MainMenu", "click OnClickLevel", "click GamePlay 2");
-        Assert.False(CustomController.Secvehial);
+        Assert.False(CustomController.SecondVehicle);
         Assert.Equal(new[] { 2 }, Enumerable.Range(1, 10).Where(n => GameObject.Find("Path" + n) != null));
     }
 
@@ -230,7 +230,7 @@ public class JobTests
     {
         Level(level, open);
         Play("touch Crane Cube", "wait 6");
-        string status = CustomController.Secvehial ? Play("touch Truck FinalDestination") : Play("wait 0");
+        string status = CustomController.SecondVehicle ? Play("touch Truck FinalDestination") : Play("wait 0");
         Assert.Contains("OpenLevels " + open + " | timer 01 : 5", status);
         Assert.Contains("shown [WinDialog]", status);
     }
