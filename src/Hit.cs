@@ -51,7 +51,7 @@ public class Hit : MonoBehaviour
         CraneContainer.SetActive(true);
     }
 
-    public void IsWiing()
+    public void IsWinning()
     {
         GameObject.Find("Ad Controller").GetComponent<GoogleMobileAdsDemoScript>().ShowInterstitial();
         Windialog.SetActive(true);
@@ -78,7 +78,7 @@ public class Hit : MonoBehaviour
         // check was set in OnCollisionEnter before this invoke fires.
         if (check && !CustomController.SecondVehicle)//SINGLE VEHICLE LEVEL: YOU WIN THE LEVEL
         {
-            Invoke("IsWiing", 1);
+            Invoke("IsWinning", 1);
         }
 
         if (check && CustomController.SecondVehicle)//SECOND VEHICLE LEVEL: SWITCH CONTROL TO THE TRUCK

@@ -40,7 +40,7 @@ public class TruckHit : MonoBehaviour
             WinDialog.SetActive(true);
             gameObject.GetComponent<RCCCarControllerV2>().enabled = false;
             Time.timeScale = 0;
-            // Same unlock rule as Hit.IsWiing, and the two should stay in step.
+            // Same unlock rule as Hit.IsWinning, and the two should stay in step.
             if (PlayerPrefs.GetInt("OpenLevels") < 16 && PlayerPrefs.GetInt("OpenLevels") <= LevelManager.Instance.currentLevel.LevelNumber)
             {
                 PlayerPrefs.SetInt("OpenLevels", (PlayerPrefs.GetInt("OpenLevels") + 1));
