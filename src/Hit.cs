@@ -41,7 +41,7 @@ public class Hit : MonoBehaviour
     {
         num++;
     }
-    public void ActiveContainer()
+    public void HideContainer()
     {
         Container.SetActive(false);
     }
@@ -110,7 +110,7 @@ public class Hit : MonoBehaviour
 
             // Invoke uses scaled time, so pausing delays these steps. The container swap happens
             // at 1.5 seconds, before the drop at 4.5 seconds.
-            Invoke("ActiveContainer", 1.5f);        //HIDE THE REAL CONTAINER
+            Invoke("HideContainer", 1.5f);        //HIDE THE REAL CONTAINER
             Invoke("CrnContainer", 1.5f);           //SHOW THE FAKE CONTAINER ON THE CRANE
             Invoke("Containerparent", 4.5f);        //PUT THE CONTAINER ON THE TRUCK
             check = true;
