@@ -10,7 +10,7 @@ public class Hit : MonoBehaviour
 {
     public GameObject animation;
     public GameObject Truck;
-    int num;
+    int framesSinceHook;
     public GameObject CranCamera;                //WHEN CRANE PUT CUBE INSIDE WE USE THIS CAMERA
     public GameObject TruckCamera;               //WHEN TRUCK  HIT CONTAINER WE USE IT
     public GameObject Container;                //THIS IS REAL CONTAINER WHICH YOU HAVE DELIVERED
@@ -24,7 +24,7 @@ public class Hit : MonoBehaviour
     /// </summary>
     public static int choose;
 
-    private bool check;
+    private bool cubeHooked;
 
     void Start()
     {
@@ -39,7 +39,7 @@ public class Hit : MonoBehaviour
     // Update is called once per frame
     void Update()
     {
-        num++;
+        framesSinceHook++;
     }
     public void HideContainer()
     {
@@ -75,13 +75,13 @@ public class Hit : MonoBehaviour
         CraneContainer.GetComponent<Rigidbody>().isKinematic = false;
         CraneContainer.GetComponent<Rigidbody>().useGravity = true;
 
-        // check was set in OnCollisionEnter before this invoke fires.
-        if (check && !CustomController.SecondVehicle)//SINGLE VEHICLE LEVEL: YOU WIN THE LEVEL
+        // cubeHooked was set in OnCollisionEnter before this invoke fires.
+        if (cubeHooked && !CustomController.SecondVehicle)//SINGLE VEHICLE LEVEL: YOU WIN THE LEVEL
         {
             Invoke("IsWinning", 1);
         }
 
-        if (check && CustomController.SecondVehicle)//SECOND VEHICLE LEVEL: SWITCH CONTROL TO THE TRUCK
+        if (cubeHooked && CustomController.SecondVehicle)//SECOND VEHICLE LEVEL: SWITCH CONTROL TO THE TRUCK
         {
             mainCamera.SetActive(false);
             TruckCamera.SetActive(true);
@@ -110,11 +110,11 @@ public class Hit : MonoBehaviour
 
             // Invoke uses scaled time, so pausing delays these steps. The container swap happens
             // at 1.5 seconds, before the drop at 4.5 seconds.
-            Invoke("HideContainer", 1.5f);        //HIDE THE REAL CONTAINER
+            Invoke("HideContainer", 1.5f);          //HIDE THE REAL CONTAINER
             Invoke("CrnContainer", 1.5f);           //SHOW THE FAKE CONTAINER ON THE CRANE
             Invoke("Containerparent", 4.5f);        //PUT THE CONTAINER ON THE TRUCK
-            check = true;
-            num = 0;
+            cubeHooked = true;
+            framesSinceHook = 0;
             animation.GetComponent<Animation>().Play();                     //PLAY THE CRANE ANIMATION
             CranCamera.SetActive(false);                                    //OFF THE CRANE_HOOK CAMERA 
             mainCamera.SetActive(true);                                     //ON THE MAIN CAMERA (RCC-CONTROLLER MAIN CAMERA USE HERE)
