@@ -406,8 +406,8 @@ public class CustomController : MonoBehaviour
         {
             min = (int)timer / 60;
             sec = (int)timer % 60;
-            minsString = string.Empty + min;
-            secString = string.Empty + sec;
+            minsString = min.ToString();
+            secString = sec.ToString();
 
             if (sec < 10 && min == 0)
             {
